@@ -600,6 +600,8 @@ public class GameController : MonoBehaviour {
 			readyPanel.SetActive(true);
 			getReady.SetActive(true);
 			tapInfo.SetActive(true);
+			iTween.FadeTo(getReady,iTween.Hash("alpha",1,"time",0.1f));
+			iTween.FadeTo(tapInfo,iTween.Hash("alpha",1,"time",0.1f));
 			player.transform.position = new Vector3(-0.65f,1.0f,0.0f);
 			floatStart = player.transform.position;
 

@@ -48,7 +48,7 @@ public class PlayerController : MonoBehaviour {
 	public GameObject deathFadeObject;
 	private bool deathFadeOnce = true;
 	private bool deathFade;
-	private bool deathFadeIn = true;
+	private bool deathFadeIn = false;
 	private float deathFadeTimerIn = 0.7f;
 	private float deathFadeStepIn = 17f;
 	private float deathFadeTimerOut;
