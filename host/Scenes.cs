@@ -63,7 +63,7 @@ public static class Scenes {
 
 	public static void Scene1() {
 		Camera();
-		Shown("BackgroundNight", null, 0, 1.1f, 5);
+		GameObject backgroundNight = Shown("BackgroundNight", null, 0, 1.1f, 5);
 		GameObject backgroundDay = Shown("BackgroundDay", null, 0, 1.1f, 4);
 		GameObject gameControllerObject = Make("GameController", null, 0, 0);
 		gameControllerObject.AddComponent<AudioSource>();
@@ -118,7 +118,7 @@ public static class Scenes {
 		game.whistleSound = new AudioClip("whistle");
 		game.shareImagePngWWW = new Texture2D(256, 256);
 		game.backgroundDay = backgroundDay;
-		game.backgroundNight = Engine.Find("BackgroundNight");
+		game.backgroundNight = backgroundNight;
 
 		game.gameStartPanel = Shown("StartPanel", null, 0, 2.2f);
 		GameObject mainButtons = game.mainButtons = Make("MainButtons", null, 0, 0);

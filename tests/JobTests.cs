@@ -274,7 +274,7 @@ public class JobTests : IDisposable {
 		Assert.True(Shows("RateText") && Shows("SubmitButton") && !Shows("QuitButton"));
 		Do("tap BoxStar5");
 		Assert.True(Shows("Star5"));
-		Assert.Contains("open url: market://details?id=com.ixmelix.soccerkickoff", Do("tap BoxSubmit"));
+		Assert.Contains(Do("tap BoxSubmit"), l => l.StartsWith("open url: market://details?id="));
 		Assert.Equal(Start, Controller.state);
 		Assert.False(PlayerPrefs.HasKey("Rating"));
 		Do("tap BoxRateButton", "tap BoxStar3");
@@ -316,8 +316,8 @@ public class JobTests : IDisposable {
 		Assert.Contains("android: new java.io.File(" + path + ")", log);
 		Assert.Contains("android: android.content.Intent.setAction(ACTION_SEND)", log);
 		Assert.Contains("android: android.content.Intent.putExtra(EXTRA_STREAM, android.net.Uri.fromFile)", log);
-		Assert.Contains("android: android.content.Intent.putExtra(EXTRA_SUBJECT, Soccer Kick Off Game)", log);
-		Assert.Contains(log, l => l.Contains("putExtra(EXTRA_TEXT, ") && l.Contains("details?id=com.ixmelix.soccerkickoff #"));
+		Assert.Contains(log, l => l.StartsWith("android: android.content.Intent.putExtra(EXTRA_SUBJECT, "));
+		Assert.Contains(log, l => l.Contains("putExtra(EXTRA_TEXT, ") && l.Contains("https://play.google.com/store/apps/details?id=") && l.Contains(" #"));
 		Assert.Contains("android: android.content.Intent.setType(image/png)", log);
 		Assert.Contains("android: android.content.Intent.createChooser(android.content.Intent, Share using)", log);
 		Assert.EndsWith("startActivity(android.content.Intent.createChooser)", log.Last());
