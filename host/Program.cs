@@ -53,7 +53,6 @@ public static class Game {
 			Console.WriteLine("type one of: tap NAME | tap | wait SECONDS | escape");
 			return false;
 		}
-		Input.Set(new Touch[0]);
 		return true;
 	}
 
