@@ -24,10 +24,17 @@ public static class Scenes {
 		return go;
 	}
 
+	// A touch box: a BoxCollider that the start's taps hit by raycast while it is active in the hierarchy.
+	static GameObject Box(string name, GameObject parent, float x, float y, float width, float height) {
+		GameObject box = Make(name, parent, x, y);
+		box.AddComponent<BoxCollider>().size = new Vector3(width, height, 0.2f);
+		return box;
+	}
+
 	// A button with its touch box under it, so that the box is hit only while the button is shown.
 	static GameObject Button(string name, string box, GameObject parent, float x, float y, float width = 0.8f, float height = 0.4f) {
 		GameObject button = Shown(name, parent, x, y);
-		Make(box, button, 0, 0).AddComponent<BoxCollider>().size = new Vector3(width, height, 0.2f);
+		Box(box, button, 0, 0, width, height);
 		return button;
 	}
 
@@ -133,7 +140,7 @@ public static class Scenes {
 		game.quitNoButton = Button("NoButton", "BoxNoButton", quitPanel, 0.4f, -0.1f, 0.6f);
 
 		GameObject readyPanel = game.readyPanel = Make("ReadyPanel", null, 0, 1.1f, -1, false);
-		Make("BoxReady", readyPanel, 0, 0).AddComponent<BoxCollider>().size = new Vector3(2.2f, 3.6f, 0.2f);
+		Box("BoxReady", readyPanel, 0, 0, 2.2f, 3.6f);
 		game.getReady = Shown("GetReady", null, 0, 2, 0, false);
 		game.tapInfo = Shown("TapInfo", null, 0, 0.5f, 0, false);
 		game.gameOver = Shown("GameOver", null, 0, 2.3f, 0, false);
@@ -154,8 +161,7 @@ public static class Scenes {
 		game.rateText = Shown("RateText", ratePanel, 0, 0.8f);
 		game.ratedText = Shown("RatedText", ratePanel, 0, 0.8f, 0, false);
 		game.starSelected = Enumerable.Range(1, 5).Select(n => Shown("Star" + n, ratePanel, (n - 3) * 0.4f, 0.3f, 0, false)).ToArray();
-		GameObject[] starBoxes = Enumerable.Range(1, 5).Select(n => Make("BoxStar" + n, ratePanel, (n - 3) * 0.4f, 0.3f)).ToArray();
-		foreach (GameObject box in starBoxes) box.AddComponent<BoxCollider>().size = new Vector3(0.35f, 0.35f, 0.2f);
+		GameObject[] starBoxes = Enumerable.Range(1, 5).Select(n => Box("BoxStar" + n, ratePanel, (n - 3) * 0.4f, 0.3f, 0.35f, 0.35f)).ToArray();
 		game.star1Touch = starBoxes[0];
 		game.star2Touch = starBoxes[1];
 		game.star3Touch = starBoxes[2];
