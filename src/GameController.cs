@@ -1416,10 +1416,7 @@ public class GameController : MonoBehaviour {
 	
 	void ProcessAuthentiation (bool success)
     {
-		if (success)
-        {
-	  		sxs();
- 		}
+		sxs();
 	}
 
 	void AudioPlayWhistleSound() {
@@ -1428,7 +1425,6 @@ public class GameController : MonoBehaviour {
 
 	void ButtonLeaderboard () {
 		Social.localUser.Authenticate(ProcessAuthentiation);
-    	sxs();
 	}
 
 	void SharePressed() {

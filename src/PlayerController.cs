@@ -153,11 +153,8 @@ public class PlayerController : MonoBehaviour {
 			//trigger the score (+1 point) if the player trigsger the -up- object of the pipe
 			if(other.tag == "Score") {
 				
-				// The volume change lowers the score clip only while it is queued; it is restored
-				// right away for later sounds.
-				audio.volume = 0.7f;
-				audio.PlayOneShot(pipeReachedSound);
-				audio.volume = 1f;
+				// The score clip plays at 0.7 of the source's volume; later sounds play at full.
+				audio.PlayOneShot(pipeReachedSound, 0.7f);
 				
 				gameController.shigrun();
 				other.gameObject.SetActive(false);

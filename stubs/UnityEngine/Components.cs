@@ -71,8 +71,7 @@ namespace UnityEngine {
 	}
 
 	public sealed class AudioSource : Component {
-		public float volume = 1;
-		public void PlayOneShot(AudioClip clip) { Engine.Log("sound: " + clip.name); }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { Engine.Log("sound: " + clip.name); }
 	}
 
 	// A blank image of opaque white pixels.
