@@ -194,8 +194,7 @@ public class GameController : MonoBehaviour {
 		player3dBall1.SetActive(true);
 
 		int divideScreen = Screen.height / 20;
-		Vector3 quitVector = Camera.main.ScreenToWorldPoint(new Vector3((divideScreen * 1.15f), (divideScreen * 19.0f), 4.0f));
-		quitButton.transform.position = quitVector;
+		quitButton.transform.position = Camera.main.ScreenToWorldPoint(new Vector3((divideScreen * 1.15f), (divideScreen * 19.0f), 4.0f));
 
 		objectPool = new List<GameObject>();
 		for (int i = 0; i < minimumNumber; i++) {
@@ -450,8 +449,7 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 
-		Vector3 float1 = new Vector3(0,floatStart.y + Mathf.Sin(Time.time * floatSpeed) * floatSpan/2,0);
-		player.transform.position = float1;
+		player.transform.position = new Vector3(0,floatStart.y + Mathf.Sin(Time.time * floatSpeed) * floatSpan/2,0);
 
 		if (!touchPhaseEnded) {
 			if (Input.touchCount>0) {
@@ -615,8 +613,7 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 
-		Vector3 float1 = new Vector3(floatStart.x, floatStart.y + Mathf.Sin(Time.time * floatSpeed) * floatSpan/2, 0);
-		player.transform.position = float1;
+		player.transform.position = new Vector3(floatStart.x, floatStart.y + Mathf.Sin(Time.time * floatSpeed) * floatSpan/2, 0);
 
 		if (fadeIn) {
 			FadeIn();
@@ -664,10 +661,9 @@ public class GameController : MonoBehaviour {
 
 		pipeTimer += pipeStep * Time.deltaTime;
 		if (pipeTimer>=pipeTimerMax) {
-			Quaternion rotation = Quaternion.identity; 
 			GameObject obj = GetPipeObject();
 			obj.transform.position = pipePoolSpawnPoint.position;
-			obj.transform.rotation = rotation;
+			obj.transform.rotation = Quaternion.identity;
 			pipeTimer = 0.0f;
 		}
 	}
@@ -1159,8 +1155,7 @@ public class GameController : MonoBehaviour {
 		}else{
 			tmp=strs.Length-1;
 		}
-		Vector3 xvector = Camera.main.ScreenToWorldPoint(new Vector3((Screen.width/2-(size/2*tmp)), (Screen.height/10)*8.5f, 4.0f));
-		scorePanelBigSize.transform.position = xvector;
+		scorePanelBigSize.transform.position = Camera.main.ScreenToWorldPoint(new Vector3((Screen.width/2-(size/2*tmp)), (Screen.height/10)*8.5f, 4.0f));
 	}  
 
 	public float BoundsToScreenRect(Bounds bounds) {

@@ -40,13 +40,11 @@ public class GroundAnim : MonoBehaviour {
 			// Scrolling only runs in play states; the rate, team select, ball select and quit
 			// screens leave the ground frozen at its last offset.
 			if(gameController.state != GAME_RATE && gameController.state != GAME_TEAM_SELECT && gameController.state != GAME_BALL_SELECT && gameController.state != GAME_QUIT){
-				float mainOffsetX = scrollSpeed * Time.smoothDeltaTime;
-				offset += mainOffsetX;
+				offset += scrollSpeed * Time.smoothDeltaTime;
 				// Wrapping keeps the offset in 0..1 without losing the overshoot, so 1.03 becomes
 				// 0.03 and the texture loop stays seamless.
 				if (offset > 1) {
-					float oneLoopDif = offset - 1f;
-					offset = oneLoopDif;
+					offset -= 1f;
 				}
 				_material.mainTextureOffset = new Vector2(offset,0);
 			}
