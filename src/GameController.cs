@@ -141,7 +141,7 @@ public class GameController : MonoBehaviour {
 	string shareStoreLink = "https://play.google.com/store/apps/details?id=com.ixmelix.soccerkickoff";
 
 	string lid = "YOUR_LEADERBOARD_ID_";
-	string[] hasht = new string[] {"#GameInsight #Mobile #android","#Android #androidgames","#FREE #AppStore","#games #nowplaying","#Android #nowplaying","#android #soccer","#Soccer #addictive #androidgames","#nowplaying #Soccer","#games #mobile","#gaming #FREE #Android","#nowplaying #androidgames","#follow #androidgames","#follow #mobile #arcade","#Android #FREE #GooglePlay","#mobile #AppStore","#entertainment #fun","#fun #addictive #Soccer","#entertainment #fun","#Sunday #gaming #GooglePlay","#FREE #soccer #best","#mobile #Android","#follow #game","#Android #Friday #game","#android #games","#android #nowplaying","#love #gaming","#gameinsight #Android","#news #GooglePlay","#android #Soccer","#android #highscore","#follow #Android","#Android #games"};
+	string[] hashtags = new string[] {"#GameInsight #Mobile #android","#Android #androidgames","#FREE #AppStore","#games #nowplaying","#Android #nowplaying","#android #soccer","#Soccer #addictive #androidgames","#nowplaying #Soccer","#games #mobile","#gaming #FREE #Android","#nowplaying #androidgames","#follow #androidgames","#follow #mobile #arcade","#Android #FREE #GooglePlay","#mobile #AppStore","#entertainment #fun","#fun #addictive #Soccer","#entertainment #fun","#Sunday #gaming #GooglePlay","#FREE #soccer #best","#mobile #Android","#follow #game","#Android #Friday #game","#android #games","#android #nowplaying","#love #gaming","#gameinsight #Android","#news #GooglePlay","#android #Soccer","#android #highscore","#follow #Android","#Android #games"};
 	bool shareImgSaveOnce = true;
 	bool updateChOnce = true;
 	string font = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
@@ -1149,19 +1149,19 @@ public class GameController : MonoBehaviour {
 		}
 		
 		float size = BoundsToScreenRect(scorePanelBigSizeDigits[0].GetComponent<SpriteRenderer>().bounds);
-		int tmp=0;
+		int extraDigits=0;
 		if (strs.Length==1) {
-			tmp=0;
+			extraDigits=0;
 		}else{
-			tmp=strs.Length-1;
+			extraDigits=strs.Length-1;
 		}
-		scorePanelBigSize.transform.position = Camera.main.ScreenToWorldPoint(new Vector3((Screen.width/2-(size/2*tmp)), (Screen.height/10)*8.5f, 4.0f));
+		scorePanelBigSize.transform.position = Camera.main.ScreenToWorldPoint(new Vector3((Screen.width/2-(size/2*extraDigits)), (Screen.height/10)*8.5f, 4.0f));
 	}  
 
 	public float BoundsToScreenRect(Bounds bounds) {
-		Vector3 leftBottom = Camera.main.WorldToScreenPoint(new Vector3(bounds.min.x, bounds.max.y, 0));
-		Vector3 cameraRightTop = Camera.main.WorldToScreenPoint(new Vector3(bounds.max.x, bounds.min.y, 0));
-		return cameraRightTop.x-leftBottom.x;
+		Vector3 leftTop = Camera.main.WorldToScreenPoint(new Vector3(bounds.min.x, bounds.max.y, 0));
+		Vector3 rightBottom = Camera.main.WorldToScreenPoint(new Vector3(bounds.max.x, bounds.min.y, 0));
+		return rightBottom.x-leftTop.x;
 	}
 
 	void UpdateScorePanelSmallSize () {
@@ -1205,10 +1205,10 @@ public class GameController : MonoBehaviour {
 		return newObj;
 	}
 
-	void ButtonPressRelease (int num, GameObject gameObj) {
-		Vector3 reScale = gameObj.transform.position;
-		reScale.y = reScale.y+(buttonClickMove*num);
-		gameObj.transform.position = reScale;
+	void ButtonPressRelease (int direction, GameObject gameObj) {
+		Vector3 position = gameObj.transform.position;
+		position.y = position.y+(buttonClickMove*direction);
+		gameObj.transform.position = position;
 	}
 
 	void FadeIn () {
@@ -1254,9 +1254,9 @@ public class GameController : MonoBehaviour {
 		Invoke("AudioPlayWhistleSound",0.085f);
 	}
 
-	void SetStarsActive (int num,bool trueFalse) {
-		for (int i=0;i<num;i++) {
-			starSelected[i].SetActive(trueFalse);
+	void SetStarsActive (int count,bool active) {
+		for (int i=0;i<count;i++) {
+			starSelected[i].SetActive(active);
 		}
 	}
 
@@ -1380,7 +1380,7 @@ public class GameController : MonoBehaviour {
 	
 	void shareImage(string path, string chooserText) {
 		subjectText = "Soccer Kick Off Game";
-		extraText = "\nSoccer Kick Off : "+shareStoreLink+" "+hasht[UnityEngine.Random.Range(0,hasht.Length)];
+		extraText = "\nSoccer Kick Off : "+shareStoreLink+" "+hashtags[UnityEngine.Random.Range(0,hashtags.Length)];
 		
 		if (shareImgSaveOnce) {
 			byte[] bytes = shareImagePngWWW.EncodeToPNG();
@@ -1388,28 +1388,28 @@ public class GameController : MonoBehaviour {
 			shareImgSaveOnce = false;
 		}
 		
-		AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaClass jclass2 = new AndroidJavaClass("android.content.Intent");
-		AndroidJavaClass jclass3 = new AndroidJavaClass("android.net.Uri");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+		AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
 		AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
 		AndroidJavaObject fileObj = new AndroidJavaObject("java.io.File", path);
 		
-		AndroidJavaObject jo = jclass.GetStatic<AndroidJavaObject>("currentActivity"); 
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"); 
 		
-		intent.Call<AndroidJavaObject>("setAction",jclass2.GetStatic<string>("ACTION_SEND"));
+		intent.Call<AndroidJavaObject>("setAction",intentClass.GetStatic<string>("ACTION_SEND"));
 			
-		intent.Call<AndroidJavaObject>("putExtra",jclass2.GetStatic<string>("EXTRA_STREAM"),
-			jclass3.CallStatic<AndroidJavaObject>("fromFile",fileObj));
-		intent.Call<AndroidJavaObject>("putExtra",jclass2.GetStatic<string>("EXTRA_SUBJECT"), subjectText);
-        intent.Call<AndroidJavaObject>("putExtra",jclass2.GetStatic<string>("EXTRA_TEXT"), extraText);
+		intent.Call<AndroidJavaObject>("putExtra",intentClass.GetStatic<string>("EXTRA_STREAM"),
+			uriClass.CallStatic<AndroidJavaObject>("fromFile",fileObj));
+		intent.Call<AndroidJavaObject>("putExtra",intentClass.GetStatic<string>("EXTRA_SUBJECT"), subjectText);
+        intent.Call<AndroidJavaObject>("putExtra",intentClass.GetStatic<string>("EXTRA_TEXT"), extraText);
         intent.Call<AndroidJavaObject>("setType", "image/png");
        
 		
-		AndroidJavaObject jChooser = jclass2.CallStatic<AndroidJavaObject>("createChooser",intent, chooserText);
-		jo.Call("startActivity", jChooser);
+		AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser",intent, chooserText);
+		currentActivity.Call("startActivity", chooser);
 	}
 	
-	void ProcessAuthentiation (bool success)
+	void ProcessAuthentication (bool success)
     {
 		sxs();
 	}
@@ -1419,7 +1419,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	void ButtonLeaderboard () {
-		Social.localUser.Authenticate(ProcessAuthentiation);
+		Social.localUser.Authenticate(ProcessAuthentication);
 	}
 
 	void SharePressed() {
