@@ -35,7 +35,7 @@ public class GroundAnim : MonoBehaviour {
 	}
 	
 	void Update () {
-		//if the playe is alive do the ground animation
+		//if the player is alive do the ground animation
 		if (gameController.state != GAME_OVER && !playerController.playerHit) {
 			// Scrolling only runs in play states; the rate, team select, ball select and quit
 			// screens leave the ground frozen at its last offset.

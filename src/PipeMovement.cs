@@ -45,7 +45,7 @@ public class PipeMovement : MonoBehaviour {
 	/// fresh random height.
 	/// </summary>
 	void OnDisable () {
-		//preventing 2pipeP behind in the game picture, rolling back to the default position
+		//preventing pipe pairs left behind in the game picture, rolling back to the default position
 		transform.position = new Vector3(startX, 1f, 0.5f);
 	}
 	

@@ -24,11 +24,11 @@ public class PlayerController : MonoBehaviour {
 	
 	//rotation speed used in rotation transform control
 	public float speed;
-	//pl y velocity (MOVEMENT)
+	//player y velocity (MOVEMENT)
 	private float playerVelocity = 3.8f;
 	//force to be used when tap on screen
 	public float tapForce;
-	//gravity paheep in the Update method
+	//gravity applied in the Update method
 	private float gravitySpeed = 3.11f;
 
 	private bool fly;
@@ -115,7 +115,7 @@ public class PlayerController : MonoBehaviour {
 					transform.rotation = Quaternion.RotateTowards( transform.rotation, Quaternion.Euler(0, 0, 30f), step );
 				}
 				
-				//apply the graviry force
+				//apply the gravity force
 				rigidbody2D.AddForce(Vector3.up * -speed*gravitySpeed * Time.smoothDeltaTime);
 			}
 			//else means the player hit and the ball is in the ground
@@ -150,7 +150,7 @@ public class PlayerController : MonoBehaviour {
 				fly = false;
 				playerHit = true;
 			}
-			//trigger the score (+1 point) if the player trigsger the -up- object of the pipe
+			//trigger the score (+1 point) if the player triggers the -up- object of the pipe
 			if(other.tag == "Score") {
 				
 				// The score clip plays at 0.7 of the source's volume; later sounds play at full.
@@ -181,7 +181,7 @@ public class PlayerController : MonoBehaviour {
 					deathFadeOnce = false;
 				}
 				
-			 	//remove all the veloity - player must stop immediately
+			 	//remove all the velocity - player must stop immediately
 			 	rigidbody2D.velocity = Vector2.zero;
 			 	
 			 	canFly = false;
