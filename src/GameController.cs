@@ -1384,7 +1384,7 @@ public class GameController : MonoBehaviour {
 		
 		if (shareImgSaveOnce) {
 			byte[] bytes = shareImagePngWWW.EncodeToPNG();
-			System.IO.File.WriteAllBytes(Application.persistentDataPath+"/Screenshot.png", bytes);
+			System.IO.File.WriteAllBytes(path, bytes);
 			shareImgSaveOnce = false;
 		}
 		
