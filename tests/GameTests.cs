@@ -1,5 +1,5 @@
-// One test per job of ../shared/JOBS.md, each driving the start's own scenes with typed lines through the
-// engine stand-in, with its own data folder; then the rules that the jobs rest on. No test depends on what
+// One test per thing the game does, each driving the start's own scenes with typed lines through the
+// engine stand-in, with its own data folder; then the rules that these rest on. No test depends on what
 // Random draws: where a pair's height matters, the ball is placed at its trigger.
 using System;
 using System.Buffers.Binary;
@@ -11,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests : IDisposable {
+public class GameTests : IDisposable {
 	const int Start = 4, Ready = 5, Running = 6, Over = 7, Cheat = 8;
 	readonly string data = Directory.CreateTempSubdirectory().FullName;
 
